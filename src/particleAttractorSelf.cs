@@ -30,9 +30,9 @@ public class particleAttractorSelf : MonoBehaviour
 		// Change only the particles that are alive
 		for (int i = 0; i < numParticlesAlive; i++)
 		{
-			// Each particle is pulled toward the next particle in the buffer by fraction
-			// speed*deltaTime.
-			m_Particles[i].position = Vector3.SlerpUnclamped(m_Particles[i].position, m_Particles[i + 1].position, speed * Time.deltaTime);
+			// Each particle is pulled toward the next live particle, the last toward the first, by
+			// fraction speed*deltaTime.
+			m_Particles[i].position = Vector3.SlerpUnclamped(m_Particles[i].position, m_Particles[(i + 1) % numParticlesAlive].position, speed * Time.deltaTime);
 		}
 
 		// Only the first numParticlesAlive entries are written back.

@@ -138,4 +138,19 @@ public class MotionTests
             Assert.True(Vector3.Distance(after[i], target) < Vector3.Distance(before[i], target) / 2);
         }
     }
+
+    [Fact]
+    public void SelfAttractorPullsEachLiveParticleTowardTheNextAndTheLastTowardTheFirst()
+    {
+        particleAttractorSelf attractor = new GameObject().AddComponent<particleAttractorSelf>();
+        ParticleSystem system = Particles(attractor, new Vector3(10, 0, 0), new Vector3(0, 10, 0), new Vector3(0, 0, 10));
+        Vector3[] before = Positions(system);
+        Engine.Frame();
+        Vector3[] after = Positions(system);
+        for (int i = 0; i < before.Length; i++)
+        {
+            Vector3 next = i + 1 < before.Length ? before[i + 1] : after[0];
+            Assert.True(Vector3.Distance(after[i], next) < Vector3.Distance(before[i], next));
+        }
+    }
 }
