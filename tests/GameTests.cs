@@ -202,12 +202,12 @@ public class GameTests
         Transform player = game.mPlayer.transform;
         Vector3 start = player.position;
         Wait(1);
-        Assert.Equal(0, Vector3.Distance(start, player.position), 3);
+        Assert.Equal(0, (start - player.position).magnitude, 3);
 
         Program.Command("tap");
         Vector3 course = Vector3.Cross(player.position, player.forward).normalized;
         Wait(0.5f);
-        Assert.True(Vector3.Distance(start, player.position) > 4);
+        Assert.True((start - player.position).magnitude > 4);
         Assert.Equal(10.5, player.position.magnitude, 2);
         Assert.Equal(1, Vector3.Dot(player.up, player.position.normalized), 3);
         Assert.Equal(0, Vector3.Dot(player.position, course), 2);
@@ -218,7 +218,7 @@ public class GameTests
         game.GameOver();
         start = player.position;
         Wait(0.5f);
-        Assert.True(Vector3.Distance(start, player.position) < 0.5f);
+        Assert.True((start - player.position).magnitude < 0.5f);
     }
 
     [Fact]

@@ -32,7 +32,7 @@ public class MotionTests
         spin.speed = 30;
         Run(1);
         Assert.Equal(30, spin.transform.localEulerAngles.y, 0.1f);
-        Assert.Equal(0, Vector3.Distance(spin.transform.up, Vector3.up), 3);
+        Assert.Equal(0, (spin.transform.up - Vector3.up).magnitude, 3);
     }
 
     [Fact]
@@ -74,6 +74,10 @@ public class MotionTests
         spinner.SetActive(false);
         Run(0.5f);
         Assert.Equal(angle, spinner.transform.localEulerAngles.y, 3);
+
+        spinner.SetActive(true);
+        Run(0.5f);
+        Assert.InRange(spinner.transform.localEulerAngles.y, angle + 28, angle + 32);
     }
 
     static ParticleSystem Particles(MonoBehaviour attractor, params Vector3[] positions)
@@ -107,8 +111,8 @@ public class MotionTests
         ParticleSystem system = Particles(attractor, Vector3.zero, new Vector3(10, 10, 0));
         Engine.Frame();
         Vector3[] after = Positions(system);
-        Assert.Equal(0, Vector3.Distance(after[0], new Vector3(1, 0, 0)), 4);
-        Assert.Equal(0, Vector3.Distance(after[1], new Vector3(10, 9, 0)), 4);
+        Assert.Equal(0, (after[0] - new Vector3(1, 0, 0)).magnitude, 4);
+        Assert.Equal(0, (after[1] - new Vector3(10, 9, 0)).magnitude, 4);
     }
 
     [Fact]
@@ -135,7 +139,7 @@ public class MotionTests
         Vector3[] after = Positions(system);
         for (int i = 0; i < before.Length; i++)
         {
-            Assert.True(Vector3.Distance(after[i], target) < Vector3.Distance(before[i], target) / 2);
+            Assert.True((after[i] - target).magnitude < (before[i] - target).magnitude / 2);
         }
     }
 
@@ -150,7 +154,7 @@ public class MotionTests
         for (int i = 0; i < before.Length; i++)
         {
             Vector3 next = i + 1 < before.Length ? before[i + 1] : after[0];
-            Assert.True(Vector3.Distance(after[i], next) < Vector3.Distance(before[i], next));
+            Assert.True((after[i] - next).magnitude < (before[i] - next).magnitude);
         }
     }
 }
