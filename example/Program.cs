@@ -11,6 +11,8 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
+    const float PlanetRadius = 10;
+
     public static void Main()
     {
         Start();
@@ -33,7 +35,8 @@ public static class Program
     }
 
     /// <summary>
-    /// Runs one typed command and returns the screen after it.
+    /// Runs one typed command and returns the screen after it; a wait prints the screen each
+    /// second on its way.
     /// </summary>
     public static string Command(string line)
     {
@@ -50,9 +53,14 @@ public static class Program
                 Input.acceleration = new Vector3(number, 0, 0);
                 break;
             case "wait" when numbered:
-                for (int frame = (int)Math.Round(number / Time.deltaTime); frame > 0; frame--)
+                int frames = (int)Math.Round(number / Time.deltaTime);
+                for (int frame = 1; frame <= frames; frame++)
                 {
                     Engine.Frame();
+                    if (frame % 50 == 0 && frame < frames)
+                    {
+                        Console.Write(Show());
+                    }
                 }
                 break;
             case "powerup" when words.Length == 1:
@@ -90,9 +98,16 @@ public static class Program
         GameObject[] panels = { game.mTutorial, game.mAchievementsTable, game.mAchievement, game.mHodlLayout, game.mPowerUpEffect, game.mGameOverCanvas };
         screen.AppendLine("Panels open: " + string.Join(", ", panels.Where(p => p.activeInHierarchy).Select(p => p.name)));
         screen.AppendLine(game.mPlayer ? $"Player: {game.mPlayer.transform.position.magnitude:0.00} from the planet's centre" : "Player: gone");
-        screen.AppendLine($"Banks: {GameObject.FindGameObjectsWithTag("bank").Length}, coins: {GameObject.FindGameObjectsWithTag("Coin").Length}");
+        screen.AppendLine($"Banks: {Count("bank")}, coins: {Count("Coin")}");
         screen.AppendLine($"Main light: {game.mMainLight.color}, hodl light: {game.mGameHodlLight.intensity:0.00}");
         return screen.ToString();
+    }
+
+    static string Count(string tag)
+    {
+        GameObject[] all = GameObject.FindGameObjectsWithTag(tag);
+        int landed = all.Count(o => o.transform.position.magnitude < PlanetRadius + o.GetComponent<SphereCollider>().radius + 0.01f);
+        return $"{all.Length} ({landed} on the planet)";
     }
 
     static GameObject Panel(string name, Transform parent = null, bool shown = true)
@@ -125,10 +140,10 @@ public static class Program
     {
         var planet = new GameObject("Planet") { tag = "Planet" };
         planet.AddComponent<GravityAttractor>();
-        planet.AddComponent<SphereCollider>().radius = 10;
+        planet.AddComponent<SphereCollider>().radius = PlanetRadius;
 
         var player = new GameObject("Player") { tag = "Player" };
-        player.transform.position = new Vector3(0, 10.5f, 0);
+        player.transform.position = new Vector3(0, PlanetRadius + 0.5f, 0);
         player.AddComponent<FirstPersonController>();
         player.AddComponent<SphereCollider>();
         CollisionDetector detector = player.AddComponent<CollisionDetector>();
