@@ -660,7 +660,7 @@ public class GameController : MonoBehaviour
         rawImage.texture = ImageTexture;
         mAchievementDescriptionText.text = text;
         mAchievement.SetActive(true);
-        // A second achievement within 5 seconds is hidden by the earlier timer.
+        CancelInvoke("HideAchievement");
         Invoke("HideAchievement", 5);
     }
 

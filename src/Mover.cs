@@ -7,7 +7,7 @@ public class Mover : MonoBehaviour
 
 	void FixedUpdate()
     {
-		gameObject.transform.Translate(MovingDirection * Time.smoothDeltaTime * speed);
+		gameObject.transform.Translate(MovingDirection * Time.fixedDeltaTime * speed);
 
 		// Reverses above y 3 and below y 0.5, so the object bobs between them.
 		if (gameObject.transform.position.y>3)

@@ -21,6 +21,7 @@ public class rotation : MonoBehaviour
 
 	public void clickOn()
 	{
+		CancelInvoke();
 		InvokeRepeating("rotate", 0f, .0167f);
 	}
 	public void clickOff()

@@ -78,6 +78,11 @@ public class MotionTests
         spinner.SetActive(true);
         Run(0.5f);
         Assert.InRange(spinner.transform.localEulerAngles.y, angle + 28, angle + 32);
+
+        angle = spinner.transform.localEulerAngles.y;
+        script.clickOn();
+        Run(0.5f);
+        Assert.InRange(spinner.transform.localEulerAngles.y, angle + 28, angle + 32);
     }
 
     static ParticleSystem Particles(MonoBehaviour attractor, params Vector3[] positions)

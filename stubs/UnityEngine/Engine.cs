@@ -151,7 +151,6 @@ namespace UnityEngine
         public static float time => (float)Engine.now;
         public static float deltaTime => Engine.frameTime;
         public static float fixedDeltaTime => Engine.frameTime;
-        public static float smoothDeltaTime => Engine.frameTime;
         public static float timeSinceLevelLoad => (float)(Engine.now - Engine.levelLoadTime);
     }
 }
