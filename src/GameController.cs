@@ -254,9 +254,7 @@ public class GameController : MonoBehaviour
             nextGameHodl = time + GameHodlDuration + randomNumber;
             // Extra spawn gap shrinks with each surge: the first waits 5 seconds, the second 2.5,
             // the third 5/3.
-            randomNumber = GameHodlDuration / numberOfGameHolds;
-
-            nextHodlSpawn = time + randomNumber;
+            nextHodlSpawn = time + GameHodlDuration / numberOfGameHolds;
 
             numberOfGameHolds++;
             numberOfEnemiesToSpawn++;
@@ -293,8 +291,7 @@ public class GameController : MonoBehaviour
             {
 
                 // During a surge, one extra bank every second after the first gap.
-                float randomNumber = 1 ;
-                nextHodlSpawn = time + randomNumber;
+                nextHodlSpawn = time + 1;
                 StartCoroutine("CreateEnemy");
 
             }
@@ -438,35 +435,35 @@ public class GameController : MonoBehaviour
             powerUpActive = true;
             coinsAvailable -= 1;
             mPowerUpText.text = coinsAvailable + " x";
-            float randomNumber = 6;
+            float powerUpDuration = 6;
 
             if (banksDestroyed >= 1000 )
             {
-                randomNumber = 12;
+                powerUpDuration = 12;
             }
             else if (banksDestroyed >= 500 && banksDestroyed < 1000)
             {
-                randomNumber = 11;
+                powerUpDuration = 11;
             }
             else if (banksDestroyed >= 250 && banksDestroyed < 500)
             {
-                randomNumber = 10;
+                powerUpDuration = 10;
             }
             else if (banksDestroyed >= 100 && banksDestroyed < 250)
             {
-                randomNumber = 9;
+                powerUpDuration = 9;
             }
             else if (banksDestroyed >= 50 && banksDestroyed < 100)
             {
-                randomNumber = 8;
+                powerUpDuration = 8;
             }
             else if (banksDestroyed >= 25 && banksDestroyed < 50)
             {
-                randomNumber = 7;
+                powerUpDuration = 7;
             }
 
             // Measured on the round clock, so it is consistent with the expiry check in Update.
-            stopPowerUp = time + randomNumber;
+            stopPowerUp = time + powerUpDuration;
 
         }
 
