@@ -19,7 +19,7 @@ public class CollisionDetector : MonoBehaviour
             {
                 // The effect spawns halfway between player and camera so it shows in front of the
                 // view.
-                GameObject clone1 = Instantiate(deathEffect, (gameObject.transform.position + Camera.main.transform.position) * 0.5f, transform.rotation);
+                Instantiate(deathEffect, (gameObject.transform.position + Camera.main.transform.position) * 0.5f, transform.rotation);
                 FindObjectOfType<GameController>().GameOver();
                 // The camera is unparented before the player is destroyed so it is not destroyed
                 // along with it.
@@ -29,13 +29,13 @@ public class CollisionDetector : MonoBehaviour
             else
             {
                 FindObjectOfType<GameController>().BanksDestroyed();
-                GameObject clone1 = Instantiate(deathEffect, (gameObject.transform.position + Camera.main.transform.position) * 0.5f, transform.rotation);
+                Instantiate(deathEffect, (gameObject.transform.position + Camera.main.transform.position) * 0.5f, transform.rotation);
                 Destroy(col.gameObject);
             }
         }
         if (col.gameObject.tag == "Coin")
         {
-            GameObject clone1 = Instantiate(coinEffect, transform.position, transform.rotation);
+            Instantiate(coinEffect, transform.position, transform.rotation);
             FindObjectOfType<GameController>().CoinCollision();
             Destroy(col.gameObject);
         }

@@ -353,14 +353,14 @@ public class GameController : MonoBehaviour
         RaycastHit hit;
         Vector3 direction;
         Vector3 position = Random.onUnitSphere * 40f;
-        direction = (new Vector3(0, 0, 0)) - position;
+        direction = Vector3.zero - position;
 
             if (Physics.Raycast(position, direction, out hit))
             {
                 if (hit.collider.gameObject.tag == "Planet")
                 {
                     found = true;
-                    GameObject clone = Instantiate(mEnemy, position, transform.rotation);
+                    Instantiate(mEnemy, position, transform.rotation);
                     numberOfEnemies++;
                 }
                 
@@ -381,14 +381,14 @@ public class GameController : MonoBehaviour
             RaycastHit hit;
             Vector3 direction;
             Vector3 position = Random.onUnitSphere * 15f;
-            direction = (new Vector3(0, 0, 0)) - position;
+            direction = Vector3.zero - position;
 
             if (Physics.Raycast(position, direction, out hit))
             {
                 if (hit.collider.gameObject.tag == "Planet")
                 {
                     found = true;
-                    GameObject clone = Instantiate(mCoin, position, transform.rotation);
+                    Instantiate(mCoin, position, transform.rotation);
                 }
 
             }
