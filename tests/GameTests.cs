@@ -8,7 +8,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The game's jobs through the scene that example/ builds, from clean saved stats, with the
+/// The game's features through the scene that example/ builds, from clean saved stats, with the
 /// buttons pressed as the example presses them.
 /// </summary>
 public class GameTests
